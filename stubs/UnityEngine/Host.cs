@@ -38,7 +38,10 @@ namespace UnityEngine
         public static void AddScene(string name, Action make) => scenes.Add((name, make));
 
         /// <summary>Keeps a game object out of the scene, as a prefab is, so that only its copies act.</summary>
-        public static void Prefab(GameObject prefab) => objects.RemoveAll(o => prefab.transform.Tree().Contains(o.transform));
+        public static void Prefab(GameObject prefab)
+        {
+            foreach (var t in prefab.transform.Tree()) objects.Remove(t.gameObject);
+        }
 
         /// <summary>The key counts as pressed down in the next frame.</summary>
         public static void Press(KeyCode key) => keys.Add(key);

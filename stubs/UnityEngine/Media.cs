@@ -78,7 +78,7 @@ namespace UnityEngine
         public void GetOutputData(float[] samples, int channel)
         {
             Array.Clear(samples, 0, samples.Length);
-            if (!isPlaying || clip?.samples == null) return;
+            if (!isPlaying || clip == null) return;
             int length = clip.samples.Length, end = clip.Recorded;
             for (int i = 0; i < samples.Length; i++)
                 samples[i] = clip.samples[((end - samples.Length + i) % length + length) % length] * volume;
