@@ -31,8 +31,7 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object target) => ((target as Component)?.gameObject ?? (GameObject)target).keep = true;
 
-        public static T FindObjectOfType<T>() where T : Object =>
-            Host.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().FirstOrDefault();
+        public static T FindObjectOfType<T>() where T : Object => Host.Live().OfType<T>().FirstOrDefault();
     }
 
     public class GameObject : Object

@@ -95,8 +95,10 @@ namespace UnityEngine
             foreach (var b in target.components.OfType<MonoBehaviour>().ToList()) Call(b, message, argument);
         }
 
-        static List<MonoBehaviour> Behaviours() =>
-            objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();
+        /// <summary>The components of the active objects.</summary>
+        internal static IEnumerable<Component> Live() => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components);
+
+        static List<MonoBehaviour> Behaviours() => Live().OfType<MonoBehaviour>().ToList();
 
         static void Call(MonoBehaviour target, string message, object argument = null)
         {

@@ -55,7 +55,7 @@ namespace UnityEngine
         internal static void Step()
         {
             float dt = Time.deltaTime;
-            var live = Host.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).ToList();
+            var live = Host.Live().ToList();
             var boxes = live.OfType<BoxCollider2D>().ToList();
             var owner = boxes.ToDictionary(b => b, b => Body(b.transform));
             var touching = new HashSet<(Collider2D, Collider2D)>();
