@@ -3,6 +3,7 @@ using UnityEngine;
 public class BodyContact : MonoBehaviour
 {
     ShuttleLanding s_SL;
+    int m_contacts;
     // Start is called before the first frame update
     void Start()
     {
@@ -14,12 +15,14 @@ public class BodyContact : MonoBehaviour
     /// </summary>
     private void OnCollisionEnter2D(Collision2D other)
     {
+        m_contacts++;
         s_SL.m_Bodyhit = true;
     }
 
     private void OnCollisionExit2D(Collision2D other)
     {
-        // Any exit clears the flag, even while another contact continues.
-        s_SL.m_Bodyhit = false;
+        // Leaving the last contact clears the flag.
+        m_contacts--;
+        if (m_contacts == 0) { s_SL.m_Bodyhit = false; }
     }
 }

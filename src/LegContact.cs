@@ -8,6 +8,7 @@ public class LegContact : MonoBehaviour
     /// Makes each leg count at most once, so the shared count stays between 0 and 2 with two legs.
     /// </summary>
     bool m_Increased;
+    int m_landingContacts;
     // Start is called before the first frame update
     void Start()
     {
@@ -19,6 +20,7 @@ public class LegContact : MonoBehaviour
     {
         // Only "Landing"-tagged colliders count, and a second landing contact is ignored while
         // this leg is already counted.
+        if(other.gameObject.tag == "Landing") { m_landingContacts++; }
         if(other.gameObject.tag == "Landing" && m_Increased == false)
         {
             s_SL.m_numberOfLegsHit++;
@@ -29,8 +31,10 @@ public class LegContact : MonoBehaviour
 
     private void OnCollisionExit2D(Collision2D other)
     {
-        // Decrements only if this leg had counted, so the count never goes below what was added.
-        if (other.gameObject.tag == "Landing" && m_Increased == true)
+        // Decrements only if this leg had counted and has left its last landing collider, so the
+        // count never goes below what was added.
+        if(other.gameObject.tag == "Landing") { m_landingContacts--; }
+        if (other.gameObject.tag == "Landing" && m_Increased == true && m_landingContacts == 0)
         {
             s_SL.m_numberOfLegsHit--;
             Debug.Log("Decreased the leg hit count");

@@ -44,7 +44,7 @@ public class MicInitializer : MonoBehaviour
             playerMicSource.loop = true;
             // Kept almost silent so the microphone is barely played back through the speakers.
             playerMicSource.volume = 0.001f;
-            while (!(Microphone.GetPosition(name) > 0));
+            while (Microphone.IsRecording(name) && !(Microphone.GetPosition(name) > 0));
             playerMicSource.Play();
             playerMic.Add(playerMicSource);
             // Labels are stacked 0.5 units apart, one per device index.
@@ -69,10 +69,11 @@ public class MicInitializer : MonoBehaviour
 
     void OnLevelWasLoaded()
     {
-        // When more than one object tagged "Mics" exists after a load, the root made by
-        // SaveMicSettings is destroyed.
+        // When more than one object tagged "Mics" exists after a load, the kept one goes: the root
+        // made by SaveMicSettings, or this object itself before settings were saved. The new scene's
+        // own initializer hasn't started yet, so it stays.
         GameObject[] gos = GameObject.FindGameObjectsWithTag("Mics");
-        if(gos.Length > 1 ) { Destroy(root); }
+        if(gos.Length > 1 && playerMic != null) { Destroy(root != null ? root : gameObject); }
     }
 
     void Destroy()

@@ -29,6 +29,10 @@ public class player1script : MonoBehaviour {
         if (Input.GetKeyDown(KeyCode.Escape))
         {
             SceneManager.LoadScene("Menu");
+            score_globals.p1score = 0;
+            score_globals.p2score = 0;
+            score_globals.p3score = 0;
+            score_globals.p4score = 0;
         }
 
         // Raw sum × 1000 before calibration, and 0 to 120 after it.

@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -46,6 +47,15 @@ public class MenuTests : Scenes
         Program.Click("Play");
         Assert.Equal("Game", Host.SceneName);
         Assert.Same(mics.gameObject, GameObject.FindWithTag("Mics"));
+    }
+
+    [Fact]
+    public void AMicrophoneThatFailsToStartReadsSilenceAndTheOthersStillWork()
+    {
+        var menu = Task.Run(() => { Program.Start(Mic("unplugged"), Mic("loud")); Frames(60); });
+        Assert.True(menu.Wait(TimeSpan.FromSeconds(10)));
+        Assert.Equal("unplugged [0] (0)", Find("unplugged").GetComponent<Text>().text);
+        Assert.Matches(@"^loud \[[1-9]", Find("loud").GetComponent<Text>().text);
     }
 
     [Fact]
@@ -101,11 +111,16 @@ public class GameTests : Scenes
     {
         Open("Play", Mic("loud"));
         var calibrated = GameObject.FindWithTag("Mics");
+        score_globals.p1score = 700;
         Program.Command("key Escape");
         Assert.Equal("Menu", Host.SceneName);
         var mics = GameObject.FindGameObjectsWithTag("Mics");
         Assert.Single(mics);
         Assert.NotSame(calibrated, mics[0]);
+
+        Program.Click("Play");
+        Frames(1);
+        Assert.Equal("P1: 0 / 1500 ", Find("p1textscore").GetComponent<Text>().text);
     }
 }
 

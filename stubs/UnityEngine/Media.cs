@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public static class Microphone
     {
-        static readonly Dictionary<string, AudioClip> recordings = new Dictionary<string, AudioClip>();
+        static readonly Dictionary<string, string> files = new Dictionary<string, string>();
         static readonly Dictionary<string, AudioClip> started = new Dictionary<string, AudioClip>();
 
         public static string[] devices { get; private set; } = new string[0];
@@ -18,18 +18,25 @@ namespace UnityEngine
         /// <summary>Each WAV file is one device, named as the file without its extension.</summary>
         internal static void Use(string[] wavFiles)
         {
-            recordings.Clear();
+            files.Clear();
             started.Clear();
-            foreach (var path in wavFiles) recordings[Path.GetFileNameWithoutExtension(path)] = Read(path);
-            devices = recordings.Keys.ToArray();
+            foreach (var path in wavFiles) files[Path.GetFileNameWithoutExtension(path)] = path;
+            devices = files.Keys.ToArray();
         }
 
-        /// <summary>The clip records the device's sound, looped, in step with game time from now on.</summary>
+        /// <summary>
+        /// The clip records the device's sound, looped, in step with game time from now on. A device whose file
+        /// can't be read fails to start: null, and it isn't recording.
+        /// </summary>
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
         {
-            var sound = recordings[deviceName];
+            AudioClip sound;
+            try { sound = Read(files[deviceName]); }
+            catch (Exception e) { Debug.Log("Starting microphone " + deviceName + " failed: " + e.Message); return null; }
             return started[deviceName] = new AudioClip { name = deviceName, samples = sound.samples, rate = sound.rate, start = Host.frame };
         }
+
+        public static bool IsRecording(string deviceName) => started.ContainsKey(deviceName);
 
         /// <summary>The sample the recording has reached in its loop, counting from 1.</summary>
         public static int GetPosition(string deviceName) =>
