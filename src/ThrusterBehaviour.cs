@@ -3,13 +3,13 @@ using UnityEngine;
 public class ThrusterBehaviour : MonoBehaviour
 {
     Rigidbody2D body;
-    Renderer renderererer;
+    Renderer thrusterRenderer;
     AudioSource thrusterSound;
 
     void Start()
     {
         body = GetComponent<Rigidbody2D>();
-        renderererer = GetComponent<Renderer>();
+        thrusterRenderer = GetComponent<Renderer>();
         thrusterSound = GetComponent<AudioSource>();
     }
 
