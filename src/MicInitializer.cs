@@ -150,8 +150,7 @@ public class MicInitializer : MonoBehaviour
             // Labels refresh about every 0.1 s. delta is reset only after the last label, so every
             // label updates on the same frame.
             if (delta > 0.1f) {
-                float roundedCurrentVolume = (float)currentVolume;
-                int show = Mathf.CeilToInt(roundedCurrentVolume);
+                int show = Mathf.CeilToInt(currentVolume);
 
                 float mic_max = 0;
                 if (MicsAndMax.ContainsKey(i))
