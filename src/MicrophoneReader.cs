@@ -39,8 +39,7 @@ public class MicrophoneReader : MonoBehaviour
     void Start()
     {
         // Needs an object tagged "Mics" that carries a MicInitializer.
-        GameObject gameobject = GameObject.FindWithTag("Mics");
-        MicSystem = gameobject.GetComponent<MicInitializer>();
+        MicSystem = GameObject.FindWithTag("Mics").GetComponent<MicInitializer>();
         Thrusters = GetComponentsInChildren<ParticleSystem>();
 
         // Picks child particle systems by the tags Middle, Left and Right. If a tag repeats, the

@@ -13,8 +13,7 @@ public class player1script : MonoBehaviour {
     
 
      void Start () {
-        GameObject gameobject = GameObject.FindWithTag("Mics");
-        MicSystem = gameobject.GetComponent<MicInitializer>();
+        MicSystem = GameObject.FindWithTag("Mics").GetComponent<MicInitializer>();
 
         emitter.Stop();
 

@@ -9,8 +9,7 @@ public class player2script : MonoBehaviour {
     public float Power = 1.5f;
 
     void Start () {
-        GameObject gameobject = GameObject.FindWithTag("Mics");
-        MicSystem = gameobject.GetComponent<MicInitializer>();
+        MicSystem = GameObject.FindWithTag("Mics").GetComponent<MicInitializer>();
         emitter.Stop();
     }
 

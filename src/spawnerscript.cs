@@ -26,10 +26,9 @@ public class spawnerscript : MonoBehaviour {
         if(score_globals.endgameflag == 0)
         {
           float spawnspeed = 0.1f;
-          GameObject newcollectible;
           // Spawns off to the right at x = 12, at the spawner's height.
           Vector2 position = new Vector3(12, transform.position.y);
-          newcollectible = Instantiate (collectible, position, transform.rotation) as GameObject;
+          Instantiate (collectible, position, transform.rotation);
           Invoke ("SpawnCollectible", spawnspeed);
         }
      }
